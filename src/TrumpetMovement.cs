@@ -1,0 +1,94 @@
+using UnityEngine;
+
+/// <summary>
+/// Spins the trumpet until it reaches a stop angle, then pulses its scale for two seconds.
+/// </summary>
+public class TrumpetMovement : MonoBehaviour {
+
+	public float rotationSpeed = 6f;
+	public float loseYPositionFix = 50f;
+
+	public GameManager gameManager;
+
+	public AnimationCurve easing;
+
+	private RectTransform _transform;
+	private bool rotating = true;
+	private bool scaling = false;
+	private float scaleSpeed = 4f;
+	private float maxScale = 1.3f;
+	private float minScale = 0.8f;
+
+	private float scaleTimer = 0;
+
+	private bool loseScreenUsed = false;
+
+	void Awake() {
+		_transform = GetComponent<RectTransform>();
+	}
+
+	void OnEnable() {
+		// When the AI-controlled second player has reached the end score, the trumpet is raised by
+		// loseYPositionFix, and OnDisable lowers it again.
+		if (gameManager.GetScore(2) >= gameManager.scoreToEndGame && gameManager.character2.GetComponent<CharacterController>().aiPlayer) {
+			_transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + loseYPositionFix, transform.localPosition.z);
+			loseScreenUsed = true;
+		} else {
+			loseScreenUsed = false;
+		}
+	}
+	
+	void Update () {
+		float scoreAngleAdjust1 = 30f;
+		float scoreAngleAdjust2 = 40f;
+		float scoreAngleAdjust3 = 130f;
+		float scoreAngleAdjust4 = 140f;
+
+		// The flipped angle window applies only when the score equals scoreToEndGame exactly,
+		// while OnEnable checks for greater or equal.
+		if (gameManager.GetScore(2) == gameManager.scoreToEndGame && gameManager.character2.GetComponent<CharacterController>().aiPlayer) {
+			scoreAngleAdjust1 = 330f;
+			scoreAngleAdjust2 = 340f;
+			scoreAngleAdjust3 = 190f;
+			scoreAngleAdjust4 = 200f;
+		}
+
+		if (rotating) {
+			_transform.localEulerAngles = new Vector3(_transform.localEulerAngles.x, _transform.localEulerAngles.y, _transform.localEulerAngles.z + rotationSpeed);
+
+			// The z angle is read back in 0 to 360 range, and the 10 degree window must be wider
+			// than rotationSpeed or the spin skips past it.
+			if (_transform.localEulerAngles.z > scoreAngleAdjust1 && _transform.localEulerAngles.z < scoreAngleAdjust2 && rotationSpeed > 0) {
+				rotating = false;
+				scaling = true;
+			} else if (_transform.localEulerAngles.z > scoreAngleAdjust3 && _transform.localEulerAngles.z < scoreAngleAdjust4 && rotationSpeed < 0) {
+				rotating = false;
+				scaling = true;
+			}
+		}
+		if (scaling) {
+			// Scale runs on global Time.time, so the pulse phase does not restart when scaling
+			// begins.
+			var currentSpeed = easing.Evaluate(Time.time*scaleSpeed) * (maxScale - minScale) + minScale;
+			var ySpeed = easing.Evaluate(Time.time * scaleSpeed) * (maxScale - minScale) + minScale;
+			_transform.localScale = new Vector3(currentSpeed, ySpeed, _transform.localScale.z);
+			scaleTimer += Time.deltaTime;
+
+			if (scaleTimer > 2) {
+				scaling = false;
+			}
+		}
+	}
+
+	void OnDisable() {
+		// Resets to -90 degrees so the next enable spins again from the same start.
+		_transform.localEulerAngles = new Vector3(_transform.localEulerAngles.x, _transform.localEulerAngles.y, -90);
+		rotating = true;
+		scaling = false;
+		scaleTimer = 0;
+
+		if (loseScreenUsed) {
+			_transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y - loseYPositionFix, transform.localPosition.z);
+		}
+	}
+}
