@@ -673,7 +673,7 @@ public class CharacterController : MonoBehaviour
         collider.gameObject.GetComponent<CharacterController>().frameAnimation.RollAnimationOnce("damage");
     }
 
-    public void WalkToHatch(bool toHatch)
+    public void WalkToHatch(bool toHatch = true)
     {
         walkToHatch = toHatch;
     }

@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
 
 	void SummonAMinion()
 	{
-		menuHandler.InstantiateExtraCharacters(character1, "skeleton", 1, firstExtra: true);
+		menuHandler.InstantiateExtraCharacters(character1, "skeleton", 1, addMore: true);
 	}
 
 	void ShowMinionSpawnEffect()

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,10 +7,10 @@ using UnityEngine;
 /// achievements.
 /// </summary>
 public class MissionData {
-    public ArrayList missions;
+    public List<Mission> missions;
 
     public void InitMissions() {
-        missions = new ArrayList();
+        missions = new List<Mission>();
 
         // Arguments are mission type, prize character, limit, secondary limit, the character
         // involved, and flavour text.
