@@ -10,7 +10,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum ResponseStatus { Success = 1, SuccessWithStale = 2, LicenseCheckFailed = -1, InternalError = -2, NotAuthorized = -3, Timeout = -5 }
+	public enum ResponseStatus { Success = 1, InternalError = -2 }
 
 	public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
 

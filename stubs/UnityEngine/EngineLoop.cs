@@ -102,7 +102,6 @@ namespace UnityEngine
 			}
 			Broadcast("Update");
 			RunInvokes();
-			Broadcast("LateUpdate");
 			Broadcast("OnGUI");
 			Input.EndFrame();
 			FlushDestroyed();
