@@ -15,7 +15,7 @@ public class DebugMenuBehaviour : MonoBehaviour {
         // matchLevel is zero based, so it is shown plus one.
         matchLevelText.text = "Current stage: " + (Singleton<Toolbox>.Instance.playerDataObject.matchLevel + 1);
         stageLockedText.text = "Stage locked: " + Singleton<Toolbox>.Instance.isStageLocked;
-        if (Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Count < Singleton<Toolbox>.Instance.missionData.missions.Count)
+        if (Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Count >= Singleton<Toolbox>.Instance.missionData.missions.Count)
         {
             charactersOpenText.text = "Characters open: True";
         } else
