@@ -463,11 +463,30 @@ public class CharacterController : MonoBehaviour
 
     void EnableLeftCollisions()
     {
+        if (facingRight)
+        {
+            facingRight = false;
+            hitAreaLeft.SetActive(true);
+            hitAreaRight.SetActive(false);
+            kickAreaLeft.SetActive(true);
+            kickAreaRight.SetActive(false);
+            frameAnimation.SetImageDirection(-1);
+            SetJointRotationDirections(false);
+        }
     }
 
     void EnableRightCollisions()
     {
-
+        if (!facingRight)
+        {
+            facingRight = true;
+            hitAreaRight.SetActive(true);
+            hitAreaLeft.SetActive(false);
+            kickAreaRight.SetActive(true);
+            kickAreaLeft.SetActive(false);
+            frameAnimation.SetImageDirection(1);
+            SetJointRotationDirections(true);
+        }
     }
 
     /// <summary>

@@ -99,6 +99,11 @@ namespace UnityEngine
 		/// </summary>
 		public static void Contact(Collider2D a, Collider2D b, float relativeSpeed)
 		{
+			// As in Unity, an inactive or disabled collider touches nothing.
+			if (!a.isActiveAndEnabled || !b.isActiveAndEnabled)
+			{
+				return;
+			}
 			bool trigger = a.isTrigger || b.isTrigger;
 			foreach (string phase in new[] { "Enter", "Stay" })
 			{
