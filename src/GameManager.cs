@@ -885,10 +885,11 @@ public class GameManager : MonoBehaviour
 			plankBehaviour.MoveDown ();
 		}
 
-		// While a tutorial is showing, ball spawning and the wizard's pending invokes are
-		// cancelled, and the plank stays down.
+		// While a tutorial is showing, the controls shown above are hidden again, ball spawning
+		// and the wizard's pending invokes are cancelled, and the plank stays down.
 		if (tutorialVisible) 
 		{
+			menuHandler.HideControls ();
 			ball.GetComponent<BallBehaviour> ().spawnBall = false;
 			ball.GetComponent<BallBehaviour> ().wizard.GetComponent<WizardBehaviour> ().CancelAllInvokes ();
 		} 
