@@ -18,7 +18,8 @@ public class BallBehaviour : MonoBehaviour
     bool openEyes;
     public ParticleSystem confette;
 
-    void Start()
+    // Awake, not Start: the match moves the ball to its start position right after Instantiate.
+    void Awake()
     {
         burnEffect.GetComponent<BasicAnimation>().Pause();
 
