@@ -61,11 +61,6 @@ namespace UnityEngine
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
-		public static float Distance(Vector3 a, Vector3 b)
-		{
-			return (a - b).magnitude;
-		}
-
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -97,7 +92,7 @@ namespace UnityEngine
 		public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")"; }
 	}
 
-	/// <summary>Holds Euler angles; x, y, z, w are the quaternion's components, computed from them.</summary>
+	/// <summary>Holds Euler angles; z is the quaternion's z component, computed from them.</summary>
 	[Serializable]
 	public struct Quaternion
 	{
@@ -125,10 +120,7 @@ namespace UnityEngine
 
 		float Half(float degrees) { return degrees * Mathf.Deg2Rad / 2f; }
 
-		public float x { get { return Mathf.Sin(Half(euler.x)) * Mathf.Cos(Half(euler.y)) * Mathf.Cos(Half(euler.z)) + Mathf.Cos(Half(euler.x)) * Mathf.Sin(Half(euler.y)) * Mathf.Sin(Half(euler.z)); } }
-		public float y { get { return Mathf.Cos(Half(euler.x)) * Mathf.Sin(Half(euler.y)) * Mathf.Cos(Half(euler.z)) - Mathf.Sin(Half(euler.x)) * Mathf.Cos(Half(euler.y)) * Mathf.Sin(Half(euler.z)); } }
 		public float z { get { return Mathf.Cos(Half(euler.x)) * Mathf.Cos(Half(euler.y)) * Mathf.Sin(Half(euler.z)) - Mathf.Sin(Half(euler.x)) * Mathf.Sin(Half(euler.y)) * Mathf.Cos(Half(euler.z)); } }
-		public float w { get { return Mathf.Cos(Half(euler.x)) * Mathf.Cos(Half(euler.y)) * Mathf.Cos(Half(euler.z)) + Mathf.Sin(Half(euler.x)) * Mathf.Sin(Half(euler.y)) * Mathf.Sin(Half(euler.z)); } }
 	}
 
 	[Serializable]

@@ -78,11 +78,6 @@ namespace UnityEngine
 			return clone;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)EngineLoop.Clone(original, null);
-		}
-
 		public static void Destroy(Object obj)
 		{
 			EngineLoop.Destroy(obj);
@@ -108,8 +103,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public int layer;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, typeof(Transform)) { }
 
@@ -166,11 +159,6 @@ namespace UnityEngine
 			EngineLoop.HierarchyActivityChanged(this, before);
 		}
 
-		public bool CompareTag(string t)
-		{
-			return tag == t;
-		}
-
 		public T GetComponent<T>()
 		{
 			foreach (Component c in components)
@@ -181,31 +169,6 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-			{
-				if (type.IsInstanceOfType(c) && c.Exists())
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			foreach (Component c in components)
-			{
-				if (c is T t && c.Exists())
-				{
-					found.Add(t);
-				}
-			}
-			return found.ToArray();
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -254,21 +217,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
-		}
-
-		public bool CompareTag(string t)
-		{
-			return owner.tag == t;
 		}
 	}
 
