@@ -458,7 +458,6 @@ namespace UnityEngine
 			}
 			cloneRoot.name = sourceRoot.name + "(Clone)";
 			cloneRoot.transform.SetParentRaw(parent);
-			cloneRoot.transform.localPosition = sourceRoot.transform.localPosition;
 			if (!cloneRoot.isAsset && cloneRoot.activeInHierarchy)
 			{
 				foreach (GameObject go in Hierarchy(cloneRoot).ToList())
@@ -478,7 +477,6 @@ namespace UnityEngine
 		static GameObject CloneHierarchy(GameObject source, Dictionary<object, object> map)
 		{
 			GameObject clone = new GameObject(source.name);
-			clone.isAsset = BuildingAsset;
 			clone.tag = source.tag;
 			clone.layer = source.layer;
 			clone.SetActiveRaw(source.activeSelf);
