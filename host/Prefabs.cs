@@ -106,6 +106,8 @@ public static class Prefabs
 		GameObject weapon = Build.Child("Weapon", shoulders[1].transform);
 		weapon.layer = 17;
 		weapon.AddComponent<SpriteRenderer>();
+		// Its own body, so that what it hits sees the weapon (layer 17) and not the shoulder.
+		weapon.AddComponent<Rigidbody2D>();
 		weapon.AddComponent<Collider2D>();
 		WeaponController.WeaponTypes weaponType;
 		weapon.AddComponent<WeaponController>().weaponType = Weapons.TryGetValue(name, out weaponType) ? weaponType : WeaponController.WeaponTypes.Fist;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Starts the game: `dotnet run --project host [--screen WIDTHxHEIGHT] [--model DEVICE] [--iphonex]`,
+/// Starts the game: `dotnet run --project host [--screen WIDTHxHEIGHT] [--model DEVICE] [--iphonex] [--keyboard]`,
 /// then one line at a time from standard input until it ends.
 /// </summary>
 public static class Program
@@ -11,6 +11,7 @@ public static class Program
 	{
 		string deviceModel = string.Empty;
 		bool useIPhoneXLayout = false;
+		bool useKeyboard = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--screen" && i + 1 < args.Length)
@@ -28,9 +29,14 @@ public static class Program
 			{
 				useIPhoneXLayout = true;
 			}
+			else if (args[i] == "--keyboard")
+			{
+				// What the fighter prefabs' inspector sets as useKeyboard.
+				useKeyboard = true;
+			}
 		}
 		Session session = new Session(Console.Out);
-		session.Launch(deviceModel, useIPhoneXLayout);
+		session.Launch(deviceModel, useIPhoneXLayout, useKeyboard);
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{

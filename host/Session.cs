@@ -10,10 +10,12 @@ using UnityEngine.UI;
 /// <summary>
 /// One run of the game: loads the scene and turns typed lines into what a player does on the
 /// device (tap, hold, release, key, axis), lets time pass (wait), reports physics contacts
-/// (contact) and prints what the screen shows (look).
+/// (contact, part) and prints what the screen shows (look).
 /// </summary>
 public class Session
 {
+	const string Usage = "lines: tap NAME | hold NAME | release NAME | key CODE | axis NAME VALUE | wait SECONDS | contact NAME OTHER [SPEED] | part NAME OTHER | look";
+
 	static bool prefabsRegistered;
 
 	readonly TextWriter output;
@@ -25,12 +27,17 @@ public class Session
 	}
 
 	/// <summary>Starts the game as a scene load does, then runs its first frame.</summary>
-	public void Launch(string deviceModel = "", bool useIPhoneXLayout = false)
+	public void Launch(string deviceModel = "", bool useIPhoneXLayout = false, bool useKeyboard = false)
 	{
 		if (!prefabsRegistered)
 		{
 			Prefabs.Register();
 			prefabsRegistered = true;
+		}
+		foreach (string name in Prefabs.CharacterNames)
+		{
+			Resources.Load<GameObject>("Characters/" + name).GetComponent<CharacterController>().useKeyboard = useKeyboard;
+			Resources.Load<GameObject>("Characters/" + name + "2").GetComponent<CharacterController>().useKeyboard = useKeyboard;
 		}
 		soundsSeen = Fabric.EventManager.Instance.postedEvents.Count;
 		EngineLoop.LoadScene(() => Scene.Create(deviceModel, useIPhoneXLayout));
@@ -46,6 +53,18 @@ public class Session
 			return;
 		}
 		string rest = line.Trim().Substring(words[0].Length).Trim();
+		try
+		{
+			Read(words, rest);
+		}
+		catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+		{
+			output.WriteLine(Usage);
+		}
+	}
+
+	void Read(string[] words, string rest)
+	{
 		switch (words[0])
 		{
 			case "tap":
@@ -65,13 +84,14 @@ public class Session
 				EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));
 				return;
 			case "contact":
+			case "part":
 				Contact(words);
 				break;
 			case "look":
 				Look();
 				return;
 			default:
-				output.WriteLine("lines: tap NAME | hold NAME | release NAME | key CODE | axis NAME VALUE | wait SECONDS | contact NAME OTHER [SPEED] | look");
+				output.WriteLine(Usage);
 				return;
 		}
 		EngineLoop.Frame();
@@ -80,12 +100,12 @@ public class Session
 	void Tap(string name)
 	{
 		Button button = Named<Button>(name);
-		if (button == null)
+		if (button == null || !OnScreen(button.gameObject))
 		{
-			output.WriteLine("no button " + name);
+			output.WriteLine(name + " is not on screen");
 			return;
 		}
-		if (!button.IsActive() || !button.interactable)
+		if (!button.interactable)
 		{
 			output.WriteLine(name + " cannot be tapped now");
 		}
@@ -95,9 +115,9 @@ public class Session
 	void Press(string name, bool down)
 	{
 		EventTrigger trigger = Named<EventTrigger>(name);
-		if (trigger == null || !trigger.isActiveAndEnabled)
+		if (trigger == null || !trigger.enabled || !OnScreen(trigger.gameObject))
 		{
-			output.WriteLine("no control " + name + " on screen");
+			output.WriteLine(name + " is not on screen");
 			return;
 		}
 		if (down)
@@ -116,7 +136,15 @@ public class Session
 		Collider2D b = words.Length > 2 ? Named<Collider2D>(words[2]) : null;
 		if (a == null || b == null)
 		{
-			output.WriteLine("contact needs two objects with colliders in the scene");
+			output.WriteLine(words[0] + " needs two objects with colliders in the scene");
+			return;
+		}
+		if (words[0] == "part")
+		{
+			if (!Physics2D.Part(a, b))
+			{
+				output.WriteLine(words[1] + " and " + words[2] + " do not touch");
+			}
 			return;
 		}
 		float speed = words.Length > 3 ? float.Parse(words[3], CultureInfo.InvariantCulture) : 0f;

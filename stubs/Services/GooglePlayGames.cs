@@ -10,13 +10,13 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum ResponseStatus { Success = 1, InternalError = -2 }
+	public enum ResponseStatus { }
 
-	public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
+	public enum LeaderboardStart { PlayerCentered = 2 }
 
-	public enum LeaderboardCollection { Public = 1, Social = 2 }
+	public enum LeaderboardCollection { Public = 1 }
 
-	public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+	public enum LeaderboardTimeSpan { AllTime = 3 }
 
 	public class LeaderboardScoreData
 	{
@@ -32,11 +32,9 @@ namespace GooglePlayGames
 	{
 		protected PlayGamesUserProfile(string displayName, string playerId, string avatarUrl)
 		{
-			userName = displayName;
 			id = playerId;
 		}
 
-		public string userName { get; private set; }
 		public string id { get; private set; }
 	}
 
@@ -45,13 +43,10 @@ namespace GooglePlayGames
 		internal PlayGamesLocalUser() : base("Player", "local-player", string.Empty)
 		{
 		}
-
-		public bool authenticated { get; internal set; }
 	}
 
 	public class PlayGamesScore : IScore
 	{
-		public string leaderboardID { get; internal set; }
 		public long value { get; internal set; }
 		public string formattedValue { get { return value.ToString(); } }
 		public string userID { get; internal set; }
@@ -83,7 +78,6 @@ namespace GooglePlayGames
 
 		public void Authenticate(ILocalUser unused, Action<bool> callback)
 		{
-			user.authenticated = true;
 			callback(true);
 		}
 
@@ -109,7 +103,7 @@ namespace GooglePlayGames
 			{
 				Valid = true,
 				Id = leaderboardId,
-				PlayerScore = new PlayGamesScore { leaderboardID = leaderboardId, value = best, userID = user.id }
+				PlayerScore = new PlayGamesScore { value = best, userID = user.id }
 			});
 		}
 

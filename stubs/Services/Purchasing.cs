@@ -7,13 +7,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable = 0, NonConsumable = 1, Subscription = 2 }
+	public enum ProductType { NonConsumable = 1 }
 
 	public enum PurchaseProcessingResult { Complete = 0, Pending = 1 }
 
-	public enum InitializationFailureReason { PurchasingUnavailable = 0, NoProductsAvailable = 1, AppNotKnown = 2 }
+	public enum InitializationFailureReason { }
 
-	public enum PurchaseFailureReason { PurchasingUnavailable = 0, PaymentDeclined = 3, Unknown = 7 }
+	public enum PurchaseFailureReason { PaymentDeclined = 3 }
 
 	public class ProductDefinition
 	{
@@ -111,7 +111,7 @@ namespace UnityEngine.Purchasing
 	public static class UnityPurchasing
 	{
 		/// <summary>Only a test sets this: the store then takes payment for every purchase.</summary>
-		public static bool PayForPurchases;
+		internal static bool PayForPurchases;
 
 		class Store : IStoreController, IExtensionProvider, IAppleExtensions
 		{

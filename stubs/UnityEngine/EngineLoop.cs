@@ -276,7 +276,8 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				// As Unity does: the script's exception goes to the log and the frame goes on.
+				Debug.LogError(e.InnerException);
 			}
 		}
 

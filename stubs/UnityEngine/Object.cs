@@ -211,7 +211,6 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return owner.tag; }
-			set { owner.tag = value; }
 		}
 
 		public T GetComponent<T>()
@@ -236,11 +235,6 @@ namespace UnityEngine
 				isEnabled = value;
 				EngineLoop.EnabledChanged(this);
 			}
-		}
-
-		internal void SetEnabledRaw(bool value)
-		{
-			isEnabled = value;
 		}
 
 		public bool isActiveAndEnabled

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float angularVelocity;
 		public float rotation;
-		public float mass = 1f;
 		public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
 
 		public bool isKinematic
@@ -24,15 +23,14 @@ namespace UnityEngine
 			set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 		}
 
-		/// <summary>An impulse adds force / mass to the velocity; a force adds force / mass for one fixed step.</summary>
+		/// <summary>An impulse adds the force to the velocity; a force adds it for one fixed step.</summary>
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
 			if (bodyType != RigidbodyType2D.Dynamic)
 			{
 				return;
 			}
-			Vector2 change = force / mass;
-			velocity += mode == ForceMode2D.Impulse ? change : change * Time.fixedDeltaTime;
+			velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
 		}
 	}
 
@@ -64,7 +62,10 @@ namespace UnityEngine
 		public Collider2D otherCollider { get; internal set; }
 	}
 
-	/// <summary>As seen from otherCollider's side: collider, gameObject and rigidbody are the other object's.</summary>
+	/// <summary>
+	/// As seen from otherCollider's side: collider and rigidbody are the other's; gameObject and
+	/// transform are those of the other's attached body, or of its collider when it has none.
+	/// </summary>
 	public sealed class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
@@ -72,8 +73,8 @@ namespace UnityEngine
 		public Vector2 relativeVelocity { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
+		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
+		public Transform transform { get { return gameObject.transform; } }
 		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
@@ -93,6 +94,8 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
+		static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
 		/// <summary>
 		/// Two colliders touch: trigger messages if either is a trigger, else collision messages,
 		/// Enter then Stay, to each collider's object and to the object of its attached body.
@@ -104,12 +107,28 @@ namespace UnityEngine
 			{
 				return;
 			}
+			touching.Add((a, b));
+			touching.Add((b, a));
 			bool trigger = a.isTrigger || b.isTrigger;
 			foreach (string phase in new[] { "Enter", "Stay" })
 			{
 				Deliver(a, b, trigger, phase, relativeSpeed);
 				Deliver(b, a, trigger, phase, relativeSpeed);
 			}
+		}
+
+		/// <summary>Two touching colliders separate: the Exit messages to the same receivers. False if they did not touch.</summary>
+		public static bool Part(Collider2D a, Collider2D b)
+		{
+			if (!touching.Remove((a, b)))
+			{
+				return false;
+			}
+			touching.Remove((b, a));
+			bool trigger = a.isTrigger || b.isTrigger;
+			Deliver(a, b, trigger, "Exit", 0f);
+			Deliver(b, a, trigger, "Exit", 0f);
+			return true;
 		}
 
 		static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase, float speed)

@@ -39,7 +39,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -99,7 +99,7 @@ namespace UnityEngine
 		public static string deviceModel = "PC";
 	}
 
-	public enum KeyCode { None = 0, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, O = 111, P = 112, T = 116, U = 117, Y = 121 }
+	public enum KeyCode { G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, O = 111, P = 112, T = 116, U = 117, Y = 121 }
 
 	public static class Input
 	{

@@ -78,7 +78,7 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Plays for main.duration seconds of scaled time after Play.</summary>
+	/// <summary>Plays for its duration, 5 seconds of scaled time, after Play.</summary>
 	public sealed class ParticleSystem : Component
 	{
 		public struct MainModule
@@ -94,11 +94,6 @@ namespace UnityEngine
 			{
 				get { return system.startColor; }
 				set { system.startColor = value; }
-			}
-
-			public float duration
-			{
-				get { return system.duration; }
 			}
 		}
 

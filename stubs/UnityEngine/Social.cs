@@ -6,18 +6,15 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface IUserProfile
 	{
-		string userName { get; }
 		string id { get; }
 	}
 
 	public interface ILocalUser : IUserProfile
 	{
-		bool authenticated { get; }
 	}
 
 	public interface IScore
 	{
-		string leaderboardID { get; }
 		long value { get; }
 		string formattedValue { get; }
 		string userID { get; }

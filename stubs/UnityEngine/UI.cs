@@ -96,7 +96,7 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
+	public enum EventTriggerType { PointerDown = 2, PointerUp = 3, PointerClick = 4 }
 
 	public class EventTrigger : MonoBehaviour
 	{
@@ -120,7 +120,14 @@ namespace UnityEngine.EventSystems
 			{
 				if (entry.eventID == id)
 				{
-					entry.callback.Invoke(eventData);
+					try
+					{
+						entry.callback.Invoke(eventData);
+					}
+					catch (Exception e)
+					{
+						Debug.LogError(e);
+					}
 				}
 			}
 		}
@@ -184,7 +191,14 @@ namespace UnityEngine.UI
 			{
 				EventSystem.current.SetSelectedGameObject(gameObject);
 			}
-			onClick.Invoke();
+			try
+			{
+				onClick.Invoke();
+			}
+			catch (Exception e)
+			{
+				Debug.LogError(e);
+			}
 		}
 	}
 }
