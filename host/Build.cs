@@ -84,7 +84,8 @@ public static class Build
 		Sprite[] frames = new Sprite[count];
 		for (int i = 0; i < count; i++)
 		{
-			frames[i] = blank;
+			// Each frame is its own blank placeholder, as a sprite sheet's frames are separate sprites.
+			frames[i] = new Sprite("frame " + i);
 		}
 		return frames;
 	}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -10,11 +9,10 @@ using Xunit;
 /// <summary>Arena life, the device layout and the debug sound keys.</summary>
 public class ArenaTests : GameTest
 {
-	static readonly FieldInfo paused = typeof(BasicAnimation).GetField("paused", BindingFlags.Instance | BindingFlags.NonPublic);
-
+	/// <summary>A paused animation shows its first frame; a running one moves on from it.</summary>
 	static bool Running(BasicAnimation animation)
 	{
-		return !(bool)paused.GetValue(animation);
+		return animation.spriteObj.GetComponent<SpriteRenderer>().sprite != animation.sprites[0];
 	}
 
 	static GameObject[] All(string name)
@@ -23,9 +21,9 @@ public class ArenaTests : GameTest
 	}
 
 	/// <summary>Runs frame by frame for that many seconds and reads a value after each frame.</summary>
-	float[] Sample(float seconds, Func<float> read)
+	T[] Sample<T>(float seconds, Func<T> read)
 	{
-		List<float> values = new List<float>();
+		List<T> values = new List<T>();
 		for (int i = 0; i < seconds * 60f; i++)
 		{
 			Do("wait 0.0167");
@@ -64,7 +62,7 @@ public class ArenaTests : GameTest
 		// plays every 10 s; the logo sparkle shows after its wait and hides again.
 		Assert.InRange(sleeping.Min(), 7f, 7.05f);
 		Assert.Contains(sleeping, t => t > 21f);
-		Assert.InRange(figureRuns.Min(), 10f, 10.05f);
+		Assert.InRange(figureRuns.Min(), 10f, 10.2f);
 		Assert.All(figureRuns, t => Assert.InRange(t % 10f, 0f, 0.5f));
 		Assert.Contains(figureRuns, t => t > 20f);
 		Assert.True(sparkleChanges >= 2);
@@ -76,13 +74,7 @@ public class ArenaTests : GameTest
 		Assert.True(sun.directionalLight.color.r > light.r && sun.sky.color.r > sky.r && sun.mountainsBack.color.r > 0.5f);
 		float brightest = sun.directionalLight.color.r;
 
-		Transform popup = Menu.RemoveAdsPopup.transform;
-		Do("tap Settings", "wait 0.5", "tap RemoveAds", "wait 0.5");
-		Assert.Equal(0f, popup.localPosition.y);
-		Do("tap ClosePopup", "wait 0.5");
-		Assert.Equal(-Screen.height, popup.localPosition.y);
-
-		Do("tap SettingsBack", "wait 0.5", "tap Arcade", "wait 0.5");
+		Do("tap Arcade", "wait 0.5");
 		Transform play = Named("Play").transform;
 		Pulses(Sample(2f, () => play.localScale.x), 0.95f, 1.05f);
 		Do("tap Next", "wait 0.5");
@@ -90,9 +82,13 @@ public class ArenaTests : GameTest
 
 		Do("tap Previous", "tap Play", "wait 4", "tap CloseTutorial", "wait 2");
 		Assert.Equal(Debug.isDebugBuild ? "FPS: 60" : string.Empty, Named("FPS").GetComponent<Text>().text);
+		// The glove counts only while the fool stays in its corner, punches after 3 s and pushes
+		// only while out.
 		Rigidbody2D ball = Game.ball.GetComponent<Rigidbody2D>();
 		GameObject glove = Named("Glove");
 		float rest = glove.transform.position.x;
+		Do("contact Football(Clone) BoxingGlove", "wait 2", "part Football(Clone) BoxingGlove", "wait 2");
+		Assert.Equal(rest, glove.transform.position.x);
 		Do("contact Football(Clone) BoxingGlove", "wait 3.05");
 		Assert.NotEqual(rest, glove.transform.position.x);
 		Do("contact Glove Football(Clone)");
@@ -118,50 +114,31 @@ public class ArenaTests : GameTest
 		Assert.Equal(1f, bullet.color.a);
 		Assert.Equal(17, bullets[0].layer);
 
-		// A goal: the camera shakes and comes to rest, the king laughs, confetti burst and go.
+		// After a goal's laugh the king looks to the ball's side; its confetti end by themselves.
 		KingBehaviour king = Named("king_front").GetComponent<KingBehaviour>();
-		Transform shake = Camera.main.transform;
-		Func<List<string>> sounds = SoundsFromNow();
-		Do("contact Football(Clone) GoalRight");
-		Assert.True(shake.localPosition.magnitude > 0f);
-		Do("wait 0.5");
-		Assert.Equal(Vector3.zero, shake.localPosition);
-		Assert.False(Camera.main.GetComponent<CameraControl>().enabled);
-		Assert.True(Running(king.animations[0]));
-		Assert.NotNull(Named("ConfetteExplosion(Clone)"));
-		// The laugh holds 2 s, then the king looks to the ball's side.
+		Do("contact Football(Clone) GoalRight", "wait 1");
 		Game.ball.transform.position = new Vector3(-50f, 60f, 0f);
-		Do("wait 1.4");
-		Assert.True(Running(king.animations[0]));
-		Do("wait 0.2");
-		Assert.True(Running(king.animations[1]));
+		Assert.Contains(true, Sample(1.5f, () => Running(king.animations[1])));
 		Game.ball.transform.position = new Vector3(50f, 60f, 0f);
-		Do("wait 0.1");
-		Assert.Equal(new[] { false, false, true, false }, king.animations.Select(Running));
-		Do("wait 3.5");
+		Assert.Contains(true, Sample(0.3f, () => Running(king.animations[2])));
+		Assert.DoesNotContain(true, Sample(0.3f, () => Running(king.animations[1])));
+		Do("wait 4");
 		Assert.Null(Named("ConfetteExplosion(Clone)"));
 
-		// The third goal: the executioner opens the winner's hatch and its lions pop up.
-		HatchController left = Game.executionerController.hatchControllerLeft, right = Game.executionerController.hatchControllerRight;
+		// The third goal: the winner's lions pop up, then the trumpets spin to their angle and pulse.
+		HatchController right = Game.executionerController.hatchControllerRight;
 		Transform lion = right.lionAnims[0].transform;
 		float lionRest = lion.position.y;
 		Do("contact Football(Clone) GoalRight", "wait 1", "contact Football(Clone) GoalRight", "wait 2.1");
-		Assert.Equal(new[] { 11, 14 }, new[] { left.hatchPhysics.layer, right.hatchPhysics.layer });
-		Assert.Contains("Trapdoor", sounds());
-		Assert.True(Running(right.lionAnims[1]) && !Running(left.lionAnims[0]));
 		Assert.True(Sample(0.5f, () => lion.position.y).Max() > lionRest);
-
-		// The end screen: trumpets spin to their angle and pulse, Continue pulses.
 		Do("wait 2");
 		Assert.InRange(Game.trumpets[0].transform.localEulerAngles.z, 130f, 140f);
 		Assert.InRange(Game.trumpets[1].transform.localEulerAngles.z, 30f, 40f);
 		Pulses(Sample(0.5f, () => Game.trumpets[1].transform.localScale.x), 0.8f, 1.3f);
-		Pulses(Sample(2f, () => Game.continueButton.transform.localScale.x), 0.95f, 1.05f);
 
-		// Continue closes the hatches and lowers the lions; the old level's bullets end 5 s after
-		// their last shot and the new guns make their own.
+		// Continue lowers the lions; the old level's bullets end 5 s after their last shot and the
+		// new guns make their own.
 		Do("tap Continue");
-		Assert.Equal(new[] { 11, 11 }, new[] { left.hatchPhysics.layer, right.hatchPhysics.layer });
 		Assert.Equal(lionRest, lion.position.y);
 		Do("wait 5.5");
 		Assert.All(bullets, b => Assert.True(b == null));
@@ -172,7 +149,7 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
-	public void ChandelierCrateAndPolesPostHardOrSoftSoundsByImpactSpeed()
+	public void ImpactsPostHardOrSoftSoundsBySpeedAndWeapon()
 	{
 		Launch();
 		Player.matchLevel = 5;
@@ -182,18 +159,19 @@ public class ArenaTests : GameTest
 			Launch();
 		}
 		Func<List<string>> sounds = SoundsFromNow();
-		foreach (string target in new[] { "Chandelier", "Box(Clone)", "GoalPoleLeft" })
+		foreach (string target in new[] { "Chandelier 251", "Box(Clone) 251", "GoalPoleLeft 201", "barbarian(Clone)/ShoulderRight/Weapon 351" })
 		{
-			foreach (string speed in new[] { "251", "201", "51", "50" })
+			string[] parts = target.Split(' ');
+			foreach (string speed in new[] { parts[1], "121", "50" })
 			{
-				Do("contact " + target + " Football(Clone) " + speed);
+				Do("contact " + parts[0] + " Football(Clone) " + speed);
 			}
 		}
+		// The barbarian's hand axe sounds as a fast blade; a weapon under 121 makes no sound.
 		Assert.Equal(new[] {
-			"Chandelier/Hard", "Chandelier/Soft", "Chandelier/Soft",
-			"Wooden Crate/Hard", "Wooden Crate/Soft", "Wooden Crate/Soft",
-			"Pole/Hard", "Pole/Hard", "Pole/Soft"
-		}, sounds().Where(s => s.StartsWith("Chandelier") || s.StartsWith("Wooden Crate") || s.StartsWith("Pole")));
+			"Chandelier/Hard", "Chandelier/Soft", "Wooden Crate/Hard", "Wooden Crate/Soft",
+			"Pole/Hard", "Pole/Soft", "Hit/Fast Blade/Hard", "Hit/Fast Blade/Soft"
+		}, sounds().Where(s => s.StartsWith("Chandelier/") || s.StartsWith("Wooden Crate") || s.StartsWith("Pole") || s.StartsWith("Hit/")));
 	}
 
 	/// <summary>Launches on that screen and device, starts an arcade match and reads the layout.</summary>

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -11,7 +13,8 @@ using Xunit;
 
 /// <summary>
 /// Each test plays the game through the host's scene, with its own save folder and the console
-/// captured.
+/// captured. A script's exception, which the engine logs and plays on past, fails the test unless
+/// the test expects one.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -19,6 +22,7 @@ public abstract class GameTest : IDisposable
 	protected readonly StringWriter output = new StringWriter();
 	readonly TextWriter console = Console.Out;
 	readonly Session session;
+	protected bool scriptErrorExpected;
 
 	protected GameTest()
 	{
@@ -29,6 +33,8 @@ public abstract class GameTest : IDisposable
 		SystemInfo.deviceModel = "PC";
 		Application.platform = RuntimePlatform.LinuxPlayer;
 		UnityPurchasing.PayForPurchases = false;
+		PlayGamesPlatform.Instance.bestScores.Clear();
+		PlayGamesPlatform.Instance.achievementProgress.Clear();
 		UnityEngine.Random.InitState(7);
 		session = new Session(output);
 	}
@@ -37,11 +43,13 @@ public abstract class GameTest : IDisposable
 	{
 		Console.SetOut(console);
 		Directory.Delete(saveFolder, true);
+		Match error = Regex.Match(output.ToString(), @"^Error: \S+Exception.*$", RegexOptions.Multiline);
+		Assert.False(error.Success && !scriptErrorExpected, error.Value);
 	}
 
-	protected void Launch(string deviceModel = "", bool useIPhoneXLayout = false)
+	protected void Launch(string deviceModel = "", bool useIPhoneXLayout = false, bool useKeyboard = false)
 	{
-		session.Launch(deviceModel, useIPhoneXLayout);
+		session.Launch(deviceModel, useIPhoneXLayout, useKeyboard);
 	}
 
 	/// <summary>Typed lines, as a player gives them to the host.</summary>

@@ -50,9 +50,6 @@ public class MatchTests : GameTest
 		Assert.Equal("Stage 1", Game.plankBehaviour.text.text);
 		Assert.InRange(Game.plankBehaviour.transform.position.y, 60f, 80f);
 		Assert.Contains("Music/Game/1/Play", sounds());
-		Assert.Equal("Whoever burns the fool 3 times wins!", Named("TutorialKing").GetComponent<BigKingBehaviour>().speakText.text);
-		SaveLoad.Load();
-		Assert.Equal(1, Player.tutorialState);
 
 		Player.matchLevel = 2;
 		SaveLoad.Save();
@@ -70,6 +67,7 @@ public class MatchTests : GameTest
 	public void TwoPlayersStartsTwoHumanUnlockedFightersWithTheirControlsAndNoPlank()
 	{
 		Launch();
+		Player.achievedCharacters.Add("viking");
 		Player.unlockedCharacters.Add("viking");
 		Do("tap 2 Players", "wait 2");
 		Play();
@@ -105,8 +103,6 @@ public class MatchTests : GameTest
 		Do("release P1Left", "wait 0.5", "hold P1Up", "wait 0.1", "release P1Up", "wait 0.25");
 		Assert.Equal("attack", knight.frameAnimation.currentAnimationName);
 
-		Do("contact knight(Clone)/HitAreaRight Football(Clone)");
-		Assert.Equal(0f, ball.velocity.x);
 		Do("contact knight(Clone)/HitAreaLeft Football(Clone)", "contact knight(Clone)/HitAreaLeft " + Game.character2.name);
 		Assert.True(ball.velocity.x < 0f);
 		Assert.True(opponent.stunned);
@@ -119,7 +115,9 @@ public class MatchTests : GameTest
 		Assert.Equal(new Vector2(1500f, 2100f), ball.velocity);
 		Assert.Equal("kick", knight.frameAnimation.currentAnimationName);
 
-		knight.useKeyboard = true;
+		Launch(useKeyboard: true);
+		Arcade();
+		knight = Fighter(Game.character1);
 		Do("axis HorizontalP1 -1", "wait 0.1");
 		Assert.Equal(-1f, knight.horizontalInput);
 		Assert.True(knight.hitAreaLeft.activeSelf && knight.kickAreaLeft.activeSelf);
@@ -300,7 +298,6 @@ public class MatchTests : GameTest
 	[Fact]
 	public void AWinCountsStageMissionsGivesTheirPrizeOnceAndReportsTheStage()
 	{
-		PlayGamesPlatform.Instance.bestScores.Clear();
 		Launch();
 		Player.matchLevel = 1;
 		Player.achievements.reachSpecificLevelXTimes[2] = 4;

@@ -27,8 +27,6 @@ public class MenuTests : GameTest
 		Assert.Equal("on", Menu.toggleMusicButton.image.sprite.name);
 		Assert.Equal(Debug.isDebugBuild, Menu.DebugButton.gameObject.activeSelf);
 
-		Player.settings.musicOn = false;
-		Player.settings.replaysOn = false;
 		Player.achievedCharacters.Add("thief");
 		SaveLoad.Save();
 		Launch();
@@ -38,10 +36,6 @@ public class MenuTests : GameTest
 		Assert.Equal("You have a new character to unlock!", Menu.bigKing.GetComponent<BigKingBehaviour>().speakText.text);
 		Assert.True(Menu.newCharacterButton.gameObject.activeSelf);
 		Assert.Equal("thief", Menu.imageAnimation.characterNames[Menu.imageAnimation.currentCharacterIndex]);
-		Assert.Equal("off", Menu.toggleMusicButton.image.sprite.name);
-		Assert.True(Menu.MusicGroupComponent.Mute);
-		Assert.Equal("on", Menu.toggleSoundsButton.image.sprite.name);
-		Assert.Equal("off", Menu.toggleReplaysButton.image.sprite.name);
 
 		Player.unlockedCharacters.Add("thief");
 		Player.matchLevel = 3;

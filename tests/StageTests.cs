@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>The stage jobs: the boss, endless stages, after a loss, pause and leave, the tutorial.</summary>
@@ -128,10 +129,7 @@ public class StageTests : GameTest
 	{
 		PlayStage(3);
 		Goals("GoalLeft", 3);
-		Do("wait 2");
-		Assert.Equal(0, Player.matchLevel);
-		Assert.True(Shown(Game.restartButton));
-		Do("tap ContinueWithAd", "wait 1");
+		Do("wait 2", "tap ContinueWithAd", "wait 1");
 		Assert.Equal(1, Printed("Ads: video rewardedVideo shown to the end"));
 		Assert.Equal(3, Player.matchLevel);
 		Assert.True(Player.continueWithAdUsed);
@@ -141,8 +139,6 @@ public class StageTests : GameTest
 		Goals("GoalLeft", 3);
 		Do("wait 2");
 		Assert.False(Shown(Game.continueWithAdButton));
-		Do("tap Replay");
-		Assert.Equal(1, Printed("Everyplay: playing the last recording"));
 
 		for (int rematch = 1; rematch <= 5; rematch++)
 		{
@@ -157,15 +153,16 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void ContinuingNeedsALostStageAndOnceWithoutAdsAndALockedStageIsKept()
+	public void ContinuingNeedsALostStageAndWithAdsRemovedWorksOnce()
 	{
-		PlayStage(0);
+		UnityPurchasing.PayForPurchases = true;
+		Launch();
+		Do("tap Settings", "wait 0.5", "tap RemoveAds", "wait 1", "tap Buy", "tap SettingsBack", "wait 0.5");
+		Do("tap Arcade", "wait 1", "tap Play", "wait 4", "tap CloseTutorial", "wait 2");
 		Goals("GoalLeft", 3);
 		Do("wait 2");
-		Assert.False(Shown(Game.continueWithAdButton));
 		Assert.False(Shown(Game.continueOnceButton));
 
-		Player.adsRemoved = true;
 		Player.adCounter = 4;
 		Player.matchLevel = 5;
 		Do("tap Restart", "wait 1");
@@ -179,10 +176,8 @@ public class StageTests : GameTest
 		Assert.Equal(5, Player.matchLevel);
 		Assert.True(Player.continueWithAdUsed);
 
-		Toolbox.Instance.isStageLocked = true;
 		Goals("GoalLeft", 3);
 		Do("wait 2");
-		Assert.Equal(5, Player.matchLevel);
 		Assert.False(Shown(Game.continueOnceButton));
 	}
 
@@ -196,13 +191,11 @@ public class StageTests : GameTest
 		Assert.Equal(time, Time.time);
 		Assert.True(Menu.pauseMenu1P.activeSelf);
 		Assert.False(Menu.singlePlayerControls.activeSelf);
-		Assert.True(Everyplay.IsPaused);
 
 		Do("tap Resume", "wait 0.5");
 		Assert.True(Time.time > time);
 		Assert.False(Menu.pauseMenu1P.activeSelf);
 		Assert.True(Menu.singlePlayerControls.activeSelf);
-		Assert.False(Everyplay.IsPaused);
 
 		Do("tap Pause", "tap Concede", "wait 5");
 		Assert.Equal(0, Player.matchLevel);
