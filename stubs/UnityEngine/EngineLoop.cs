@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop: the one world of scene objects, Awake/OnEnable/
-// Start/FixedUpdate/Update/OnGUI messages by reflection, Invoke on scaled time, Destroy at the end
-// of the frame, Instantiate as a clone, and prefab assets that live outside the scene.
+// Start/FixedUpdate/Update/OnGUI messages by reflection (a script's exception is logged), Invoke on
+// scaled time, Destroy at the end of the frame, Instantiate as a clone, and prefab assets that live
+// outside the scene.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics: bodies keep their state and AddForce changes velocity, but
-// nothing is simulated. Contacts come from the host (Physics2D.Contact) and are delivered as Unity
-// delivers them.
+// nothing is simulated. Contacts and separations come from the host (Physics2D.Contact and Part)
+// and are delivered as Unity delivers them.
 using System;
 using System.Collections.Generic;
 
