@@ -271,14 +271,19 @@ namespace UnityEngine
 				return;
 			}
 			object[] args = method.GetParameters().Length == 1 ? new[] { argument } : null;
+			RunScript(() => method.Invoke(target, args));
+		}
+
+		/// <summary>Runs a script's code as Unity does: its exception goes to the log and the frame goes on.</summary>
+		internal static void RunScript(Action script)
+		{
 			try
 			{
-				method.Invoke(target, args);
+				script();
 			}
-			catch (TargetInvocationException e)
+			catch (Exception e)
 			{
-				// As Unity does: the script's exception goes to the log and the frame goes on.
-				Debug.LogError(e.InnerException);
+				Debug.LogError(e is TargetInvocationException invocation ? invocation.InnerException : e);
 			}
 		}
 

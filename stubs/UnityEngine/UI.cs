@@ -120,14 +120,7 @@ namespace UnityEngine.EventSystems
 			{
 				if (entry.eventID == id)
 				{
-					try
-					{
-						entry.callback.Invoke(eventData);
-					}
-					catch (Exception e)
-					{
-						Debug.LogError(e);
-					}
+					EngineLoop.RunScript(() => entry.callback.Invoke(eventData));
 				}
 			}
 		}
@@ -191,14 +184,7 @@ namespace UnityEngine.UI
 			{
 				EventSystem.current.SetSelectedGameObject(gameObject);
 			}
-			try
-			{
-				onClick.Invoke();
-			}
-			catch (Exception e)
-			{
-				Debug.LogError(e);
-			}
+			EngineLoop.RunScript(onClick.Invoke);
 		}
 	}
 }
