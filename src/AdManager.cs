@@ -95,7 +95,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// Ads count as not ready once the player has removed them, whatever the library reports.
     /// </summary>
-    public bool AdReady(string zone = "")
+    public bool AdReady(string zone = null)
     {
         if (Singleton<Toolbox>.Instance.playerDataObject.adsRemoved)
         {

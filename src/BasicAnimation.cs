@@ -67,11 +67,12 @@ public class BasicAnimation : MonoBehaviour
     }
 
     /// <summary>
-    /// Pausing always rewinds to frame 0 and shows it. Requires at least one sprite.
+    /// Pausing always rewinds to frame 0 and shows it, and ends a single run. Requires at least one sprite.
     /// </summary>
     public void Pause()
     {
         paused = true;
+        runAnimOnce = false;
         currentFrame = 0;
         timeElapsed = 0f;
         this.spriteObj.GetComponent<SpriteRenderer>().sprite = sprites[currentFrame];

@@ -146,8 +146,8 @@ public class CameraControl : MonoBehaviour
 
     private void DetermineNextShakePosition()
     {
-        // Offsets are drawn within ±intensity on x and y; z stays unchanged.
-        _nextShakePosition = new Vector3(Random.Range(-_shakeIntensity, _shakeIntensity),
-            Random.Range(-_shakeIntensity, _shakeIntensity), ShakeAxis.localPosition.z);
+        // Offsets from the rest position are drawn within ±intensity on x and y; z stays unchanged.
+        _nextShakePosition = new Vector3(_baseX + Random.Range(-_shakeIntensity, _shakeIntensity),
+            _baseY + Random.Range(-_shakeIntensity, _shakeIntensity), ShakeAxis.localPosition.z);
     }
 }

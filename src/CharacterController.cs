@@ -361,6 +361,8 @@ public class CharacterController : MonoBehaviour
     {
         if (speechBubble == null) { return; }
 
+        // A bubble still showing is cleared, so the new text types from its start.
+        HideSpeechBubble();
         speechBubble.SetActive(true);
         isSpeaking = true;
         speechBubbleString = textToSpeak;
@@ -506,7 +508,7 @@ public class CharacterController : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D coll)
     {
-        // Ground and Item contacts return here, so they never reach the kick checks below. The
+        // Ground contacts return here, and Item contacts go on to the kick checks below. The
         // landing sound needs a jump in progress.
         if (coll.gameObject.tag.Equals("Ground") || coll.gameObject.tag.Equals("Item"))
         {
@@ -516,7 +518,7 @@ public class CharacterController : MonoBehaviour
             }
 
             grounded = true;
-            return;
+            if (coll.gameObject.tag.Equals("Ground")) { return; }
         }
         else if (coll.gameObject.tag.Equals("Ball") && !grounded)
         {
@@ -604,8 +606,8 @@ public class CharacterController : MonoBehaviour
 
     void OnTriggerStay2D(Collider2D collider)
     {
-        // Ball: hit at most once per attack. The lift is attackTimer + 0.08, so a hit at 0.3 gives
-        // (±50000, 38000) and later hits fly flatter.
+        // Ball or item: one hit at most per attack. The lift is attackTimer + 0.08, so a hit at
+        // 0.3 gives (±50000, 38000) and later hits fly flatter.
         if (attacked && attackTimer <= (attackWaitTime - attackDelay) && !alreadyHitBall && collider.tag.Equals("Ball") && !stunned)
         {
             // Determine direction based on the active hit area
@@ -658,6 +660,7 @@ public class CharacterController : MonoBehaviour
 
             float angle = attackTimer + 0.08f;
             collider.attachedRigidbody.AddForce(new Vector2(direction, angle) * hitForce, ForceMode2D.Impulse);
+            alreadyHitBall = true;
         }
         else if (attacked && attackTimer <= (attackWaitTime - attackDelay) && !alreadyHitOpponent && collider.tag.Equals("P1") && playerTag.Equals("P2") && !stunned)
         {

@@ -414,7 +414,7 @@ public class GameManager : MonoBehaviour
 						hasMission = true;
 					}
 				}
-				if (hasMission) 
+				if (hasMission && character2.GetComponent<CharacterController> ().aiPlayer) 
 				{
 					Toolbox.Instance.playerDataObject.achievements.loseSpecificLevelXTimes[Toolbox.Instance.playerDataObject.matchLevel]++;
 					for (int i = 0; i < Toolbox.Instance.missionData.missions.Count; i++) 
@@ -654,7 +654,7 @@ public class GameManager : MonoBehaviour
 
 			// Each continue option needs continueWithAdUsed still false and a non-zero previous
 			// stage. The ad button also needs a ready ad; the free button needs adsRemoved.
-			if (Singleton<Toolbox>.Instance.adManager.AdReady ("video") && !Singleton<Toolbox>.Instance.playerDataObject.continueWithAdUsed && previousMatchLevel > 0) 
+			if (Singleton<Toolbox>.Instance.adManager.AdReady ("rewardedVideo") && !Singleton<Toolbox>.Instance.playerDataObject.continueWithAdUsed && previousMatchLevel > 0) 
 			{
 				continueWithAdButton.gameObject.SetActive (true);
 				continueWithAdButton.GetComponent<PulseBehaviour> ().Pulse ();

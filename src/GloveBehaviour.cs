@@ -10,7 +10,7 @@ public class GloveBehaviour : MonoBehaviour {
     {
         if (canHitFool)
         {
-            if (coll.rigidbody.tag.Equals("Ball") || coll.gameObject.layer == 10 || coll.gameObject.layer == 13)
+            if (coll.gameObject.tag.Equals("Ball") || coll.gameObject.layer == 10 || coll.gameObject.layer == 13)
             {
                 // With forceDirection 1 and the default hitForce, the impulse is (100000, 50000):
                 // sideways plus half upward.

@@ -117,6 +117,10 @@ public class ImageAnimation : MonoBehaviour {
                 for( int i = 0 ; i < shoulderJoints.Length ; i++ )
                 {
                     shoulderJoints[i].useMotor = false;
+                    // Takes back the 30% raise, so the next spin raises the prefab's torque again.
+                    JointMotor2D rest = shoulderJoints[i].motor;
+                    rest.maxMotorTorque /= 1.3f;
+                    shoulderJoints[i].motor = rest;
                 }
 
                 turnClockwiseTime = 0f;
@@ -423,11 +427,8 @@ public class ImageAnimation : MonoBehaviour {
             watchAdButton.onClick.RemoveListener( WatchAd );
             watchAdButton.onClick.AddListener( WatchAd );
 
-            // Ad button stays visible but disabled if no rewarded video is ready.
-            if( !Toolbox.Instance.adManager.AdReady( "rewardedVideo" ) )
-            {
-                watchAdButton.interactable = false;
-            }
+            // Ad button stays visible but disabled while no rewarded video is ready.
+            watchAdButton.interactable = Toolbox.Instance.adManager.AdReady( "rewardedVideo" );
 
             if( Toolbox.Instance.playerDataObject.achievedCharacters.Contains( characterNames[currentCharacterIndex] ) ){
                 watchAdButton.gameObject.SetActive(false);

@@ -55,7 +55,7 @@ public class LionBehaviour : MonoBehaviour {
                 transform.position = newPosition;
             }
         }
-        else if( transform.position.y < minPositionY && movingDown )
+        else if( transform.position.y <= minPositionY && movingDown )
         {
             if( !stayDown )
             {

@@ -399,6 +399,8 @@ public class MenuHandler : MonoBehaviour
 
 	public void MoveTo (GameObject menu)
 	{
+		// A tap while a slide runs is ignored, as both slides share one timer.
+		if (moveLeft || moveRight) return;
 		if (menu == settingsMenu || menu == characterSelectionMenu)
 		{
 			MoveLeft ();
@@ -649,10 +651,10 @@ public class MenuHandler : MonoBehaviour
 
 		for (int i = 0; i < numberOfCharactersInStage; i++)
 		{
-			string name = Singleton<Toolbox>.Instance.extraCharacterStages[randomIndex][i];
-			if (characterName != null && !characterName.Equals (string.Empty))
+			string name = characterName;
+			if (characterName == null || characterName.Equals (string.Empty))
 			{
-				name = characterName;
+				name = Singleton<Toolbox>.Instance.extraCharacterStages[randomIndex][i];
 			}
 			Debug.Log ("Char name and i " + name + " " + i);
 			extraCharacters[i] = (GameObject)Instantiate (Resources.Load ("Characters/" + name + "2"));

@@ -278,11 +278,11 @@ public class Mission
 	}
 
 	/// <summary>
-	/// Awards only when the remaining count is exactly zero, or when forceReward is set.
+	/// Awards once nothing remains (a counter past the limit included), or when forceReward is set.
 	/// </summary>
 	public void GivePrize(bool forceReward = false)
 	{
-		if (((limit - GetProgress()) == 0) || forceReward)
+		if (((limit - GetProgress()) <= 0) || forceReward)
 		{
 			// only give the prize if the characer is not already awarded
 			bool alreadyAwarded = false;

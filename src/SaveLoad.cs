@@ -23,9 +23,10 @@ public class SaveLoad
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new SavedGameBinder();
-			FileStream file = File.Open(Application.persistentDataPath + "/savedGame.gd", FileMode.Open);
-			Toolbox.Instance.playerDataObject = (PlayerDataObject)bf.Deserialize(file);
-			file.Close();
+			using (FileStream file = File.Open(Application.persistentDataPath + "/savedGame.gd", FileMode.Open))
+			{
+				Toolbox.Instance.playerDataObject = (PlayerDataObject)bf.Deserialize(file);
+			}
 		}
 	}
 

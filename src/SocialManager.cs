@@ -77,6 +77,9 @@ public class SocialManager : MonoBehaviour {
 				Debug.Log (data.Valid);
 				Debug.Log (data.Id);
 				Debug.Log (data.PlayerScore);
+				// No score of the player's on this board (or no valid answer): no record comes, and
+				// the selection panel keeps showing it as unknown.
+				if (data.PlayerScore == null) return;
 				Debug.Log (data.PlayerScore.userID);
 				Debug.Log (data.PlayerScore.formattedValue);
 				// Convert.ToInt32 throws OverflowException for a score above int.MaxValue, e.g.

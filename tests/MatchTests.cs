@@ -115,6 +115,18 @@ public class MatchTests : GameTest
 		Assert.Equal(new Vector2(1500f, 2100f), ball.velocity);
 		Assert.Equal("kick", knight.frameAnimation.currentAnimationName);
 
+		// An item staying in the hit area is struck once a swing.
+		Launch();
+		Player.matchLevel = 2;
+		Arcade();
+		GameObject item = Game.items.First(i => i != null);
+		Rigidbody2D body = item.GetComponent<Rigidbody2D>();
+		Do("hold P1Up", "wait 0.1", "release P1Up", "wait 0.25", "contact knight(Clone)/HitAreaRight " + item.name);
+		Assert.True(body.velocity.x > 0f);
+		body.velocity = Vector2.zero;
+		Do("wait 0.02", "contact knight(Clone)/HitAreaRight " + item.name);
+		Assert.Equal(Vector2.zero, body.velocity);
+
 		Launch(useKeyboard: true);
 		Arcade();
 		knight = Fighter(Game.character1);

@@ -42,7 +42,7 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
-	public void APrizeIsGivenOnceAndOnlyAtTheLimitOrWhenForced()
+	public void APrizeIsGivenOnceAndOnlyAtOrPastTheLimitOrWhenForced()
 	{
 		Launch();
 		int events = Analytics.events.Count;
@@ -57,6 +57,10 @@ public class MissionTests : GameTest
 		Assert.Single(Player.achievedCharacters.ToArray(), c => c.Equals("spartan"));
 		Assert.Single(Analytics.events.Skip(events), e => e.Key == "characterAchieved");
 		Assert.Equal(100.0, GooglePlayGames.PlayGamesPlatform.Instance.achievementProgress["YOUR_ACHIEVEMENT_ID_SPARTAN"]);
+
+		Player.achievements.matchesLost = 6;
+		For("peasant").GivePrize();
+		Assert.Contains("peasant", Player.achievedCharacters.ToArray());
 
 		For("serpent").GivePrize(true);
 		Assert.Contains("serpent", Player.achievedCharacters.ToArray());

@@ -96,6 +96,13 @@ public class StageTests : GameTest
 		Assert.Null(Game.extraCharacters2);
 		Assert.Equal(1f, Game.character2.transform.localScale.y);
 		Assert.Equal(9, Player.matchLevel);
+
+		// Nor does player 2's win count as a loss at the boss stage for the viking's mission.
+		Do("tap Continue", "wait 4", "tap CloseTutorial", "wait 2");
+		Goals("GoalLeft", 3, 4f);
+		Assert.True(Game.gameEnded);
+		Assert.Equal(0, Player.achievements.loseSpecificLevelXTimes[9]);
+		Assert.DoesNotContain("viking", Player.achievedCharacters.ToArray());
 	}
 
 	[Fact]
