@@ -67,7 +67,8 @@ public class BasicAnimation : MonoBehaviour
     }
 
     /// <summary>
-    /// Pausing always rewinds to frame 0 and shows it, and ends a single run. Requires at least one sprite.
+    /// Pausing always rewinds to frame 0 and shows it, and ends a single run. Requires at least
+    /// one sprite.
     /// </summary>
     public void Pause()
     {
