@@ -74,7 +74,7 @@ public class DebugMenuBehaviour : MonoBehaviour {
         {
             for (int i = 0; i < Singleton<Toolbox>.Instance.missionData.missions.Count; i++)
             {
-                string cName = ((Mission)Singleton<Toolbox>.Instance.missionData.missions[i]).prizeCharacterName;
+                string cName = Singleton<Toolbox>.Instance.missionData.missions[i].prizeCharacterName;
 
                 bool charExists = false;
                 for (int j = 0; j < Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Count; j++)

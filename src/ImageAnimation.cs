@@ -66,7 +66,7 @@ public class ImageAnimation : MonoBehaviour {
         characterNames = new string[numMissions];
         for( int i = 0; i < characterNames.Length; i++ )
         {
-            characterNames[i] = ((Mission)Toolbox.Instance.missionData.missions[i]).prizeCharacterName;
+            characterNames[i] = Toolbox.Instance.missionData.missions[i].prizeCharacterName;
         }
 
         UpdateCharacterInfo( false );
@@ -319,7 +319,7 @@ public class ImageAnimation : MonoBehaviour {
 
         if( alreadyAchieved )
         {
-            descriptionText.text = ((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).flavorText;
+            descriptionText.text = Toolbox.Instance.missionData.missions[currentCharacterIndex].flavorText;
             characterNameText.text = ToUpperFirstLetter(characterName);
 
             if( characterName.Equals( "duke" ) )
@@ -340,17 +340,17 @@ public class ImageAnimation : MonoBehaviour {
         }
         else
         {
-            descriptionText.text = ((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).GetMissionDescription();
+            descriptionText.text = Toolbox.Instance.missionData.missions[currentCharacterIndex].GetMissionDescription();
             characterNameText.text = "???";
 
-            if(((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).missionType == Mission.MissionType.watchAd){
+            if(Toolbox.Instance.missionData.missions[currentCharacterIndex].missionType == Mission.MissionType.watchAd){
                 descriptionText.text = string.Empty;
-                characterNameText.text = ((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).GetMissionDescription();
+                characterNameText.text = Toolbox.Instance.missionData.missions[currentCharacterIndex].GetMissionDescription();
             }
 
-            if(((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).missionType == Mission.MissionType.buyWithIAP){
+            if(Toolbox.Instance.missionData.missions[currentCharacterIndex].missionType == Mission.MissionType.buyWithIAP){
                 descriptionText.text = string.Empty;
-                characterNameText.text = ((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).GetMissionDescription();
+                characterNameText.text = Toolbox.Instance.missionData.missions[currentCharacterIndex].GetMissionDescription();
             }
         }
 
@@ -419,7 +419,7 @@ public class ImageAnimation : MonoBehaviour {
             selectedCharacter.transform.GetChild(i).gameObject.layer = 14;
         }
 
-        if(((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).missionType == Mission.MissionType.watchAd)
+        if(Toolbox.Instance.missionData.missions[currentCharacterIndex].missionType == Mission.MissionType.watchAd)
         {
             watchAdButton.gameObject.SetActive(true);
             // Removing before adding keeps exactly one listener, since this method runs on every
@@ -439,7 +439,7 @@ public class ImageAnimation : MonoBehaviour {
             watchAdButton.gameObject.SetActive(false);
         }
 
-        if( ((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).prizeCharacterName.Equals("duke") &&
+        if( Toolbox.Instance.missionData.missions[currentCharacterIndex].prizeCharacterName.Equals("duke") &&
             Toolbox.Instance.playerDataObject.unlockedCharacters.Contains( characterNames[currentCharacterIndex] ) ){
             dukeButton.gameObject.SetActive(true);
         }
@@ -448,7 +448,7 @@ public class ImageAnimation : MonoBehaviour {
             dukeButton.gameObject.SetActive(false);
         }
 
-        if( ((Mission)Toolbox.Instance.missionData.missions[currentCharacterIndex]).prizeCharacterName.Equals("troubadour") &&
+        if( Toolbox.Instance.missionData.missions[currentCharacterIndex].prizeCharacterName.Equals("troubadour") &&
             Toolbox.Instance.playerDataObject.unlockedCharacters.Contains( characterNames[currentCharacterIndex] ) ){
             facebookButton.gameObject.SetActive(true);
         }

@@ -58,7 +58,7 @@ public class MenuHandler : MonoBehaviour
 		characterSelectionMenu.GetComponent<RectTransform> ().localPosition = new Vector3 (canvasWidth, 0, 0);
         // The menu backdrop is black at 160/255, about 63% opacity. ShowGame sets it to 0 for
         // matches.
-        menuCanvas.transform.Find("Bg").GetComponent<Image>().color = new Color(0, 0, 0, (float)(160f / 255f));
+        menuCanvas.transform.Find("Bg").GetComponent<Image>().color = new Color(0, 0, 0, 160f / 255f);
         // Order matters: the ball comes before the characters, which take gameManager.ball, and
         // the characters come before the items, which read character2.
         InstantiateBall ();
@@ -193,7 +193,7 @@ public class MenuHandler : MonoBehaviour
 			int getIndexNewAchivedCharacter = 0;
 			for (int i = 0; i < Singleton<Toolbox>.Instance.missionData.missions.Count; i++)
 			{
-				if (((Mission)Singleton<Toolbox>.Instance.missionData.missions[i]).prizeCharacterName.Equals(detectAchievedCharacter))
+				if (Singleton<Toolbox>.Instance.missionData.missions[i].prizeCharacterName.Equals(detectAchievedCharacter))
 				{
 					getIndexNewAchivedCharacter = i;
 				}				
@@ -866,7 +866,7 @@ public class MenuHandler : MonoBehaviour
 		mainMenu.SetActive (true);
 		characterSelectionMenu.SetActive (true);
 		settingsMenu.SetActive (true);
-		menuCanvas.transform.Find("Bg").GetComponent<Image>().color = new Color(0, 0, 0, (float)(160f / 255f));
+		menuCanvas.transform.Find("Bg").GetComponent<Image>().color = new Color(0, 0, 0, 160f / 255f);
 
 		// This uses the script variant, so returning to the main menu posts no "Menu/Backwards"
 		// sound.

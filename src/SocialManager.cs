@@ -45,11 +45,11 @@ public class SocialManager : MonoBehaviour {
 			// A null or empty name falls back to the default leaderboard set in Init.
 			if (leaderboardName == null || leaderboardName == String.Empty) {
 				Debug.Log ("Reporting score " + score + " on leaderboard " + leaderboardId);
-				Social.ReportScore ((long)score, leaderboardId, (bool success) => {
+				Social.ReportScore (score, leaderboardId, (bool success) => {
 					Debug.Log (success ? "Reported score successfully" : "Failed to report score");	
 				});
 			} else {
-				Social.ReportScore ((long)score, leaderboardName, (bool success) => {
+				Social.ReportScore (score, leaderboardName, (bool success) => {
 					Debug.Log (success ? "Reported score successfully" : "Failed to report score");	
 				});
 			}
