@@ -163,72 +163,72 @@ public class Mission
 		}
 		else if (missionType == MissionType.reachSpecificLevelXTimes)
 		{
-			string derivative = string.Empty;
+			string ordinalSuffix = string.Empty;
 			// Stage indexes are zero-based, so secondaryLimit 1 reads as "2nd". Only 1, 2 and 3
 			// get st, nd and rd; every other number gets th.
-			int bonus = secondaryLimit + 1;
-			if (bonus == 1)
+			int stageNumber = secondaryLimit + 1;
+			if (stageNumber == 1)
 			{
-				derivative = "st";
+				ordinalSuffix = "st";
 			}
-			else if (bonus == 2)
+			else if (stageNumber == 2)
 			{
-				derivative = "nd";
+				ordinalSuffix = "nd";
 			}
-			else if (bonus == 3)
+			else if (stageNumber == 3)
 			{
-				derivative = "rd";
+				ordinalSuffix = "rd";
 			}
 			else
 			{
-				derivative = "th";
+				ordinalSuffix = "th";
 			}
 			// Index 10, shown as 11, is worded as the boss stage.
-			if (bonus == 11 && limit == 1)
+			if (stageNumber == 11 && limit == 1)
 			{
 				return "Beat the boss stage to unlock";
 			}
-			else if (bonus == 11)
+			else if (stageNumber == 11)
 			{
 				return "Beat the boss stage " + (limit - GetProgress()) + " times to unlock";
 			}
 			else if (limit == 1)
 			{
-				return "Reach " + bonus + derivative + " stage to unlock";
+				return "Reach " + stageNumber + ordinalSuffix + " stage to unlock";
 			}
 			else
 			{
-				return "Reach " + bonus + derivative + " stage " + (limit - GetProgress()) + " times to unlock";
+				return "Reach " + stageNumber + ordinalSuffix + " stage " + (limit - GetProgress()) + " times to unlock";
 			}
 		}
 		else if (missionType == MissionType.reachSpecificLevelWithCharacter)
 		{
-			string derivative = string.Empty;
+			string ordinalSuffix = string.Empty;
 			// This type keeps the stage index in limit, not secondaryLimit.
-			int bonus = limit + 1;
-			if (bonus == 1)
+			int stageNumber = limit + 1;
+			if (stageNumber == 1)
 			{
-				derivative = "st";
+				ordinalSuffix = "st";
 			}
-			else if (bonus == 2)
+			else if (stageNumber == 2)
 			{
-				derivative = "nd";
+				ordinalSuffix = "nd";
 			}
-			else if (bonus == 3)
+			else if (stageNumber == 3)
 			{
-				derivative = "rd";
+				ordinalSuffix = "rd";
 			}
 			else
 			{
-				derivative = "th";
+				ordinalSuffix = "th";
 			}
-			if (bonus == 11)
+			if (stageNumber == 11)
             {
 				return "Beat the boss stage with " + character + " to unlock";
 			}
 			else
             {
-				return "Reach " + bonus + derivative + " stage with " + character + " to unlock";
+				return "Reach " + stageNumber + ordinalSuffix + " stage with " + character + " to unlock";
 			}
 		}
 		else if (missionType == MissionType.winSpecificEnemyXTimes)
@@ -245,32 +245,32 @@ public class Mission
 		}
 		else if (missionType == MissionType.loseSpecificLevelXTimes)
 		{
-			string derivative = string.Empty;
-			int bonus = secondaryLimit + 1;
-			if (bonus == 1)
+			string ordinalSuffix = string.Empty;
+			int stageNumber = secondaryLimit + 1;
+			if (stageNumber == 1)
 			{
-				derivative = "st";
+				ordinalSuffix = "st";
 			}
-			else if (bonus == 2)
+			else if (stageNumber == 2)
 			{
-				derivative = "nd";
+				ordinalSuffix = "nd";
 			}
-			else if (bonus == 3)
+			else if (stageNumber == 3)
 			{
-				derivative = "rd";
+				ordinalSuffix = "rd";
 			}
 			else
 			{
-				derivative = "th";
+				ordinalSuffix = "th";
 			}
 			// Here the boss wording is keyed to the shown number 10, and only when limit is 1.
-			if (bonus == 10 && limit == 1)
+			if (stageNumber == 10 && limit == 1)
 			{
 				return "Lose at boss stage to unlock";
 			}
 			else
 			{
-				return "Lose at " + bonus + derivative + " stage " + (limit - GetProgress()) + " times to unlock";
+				return "Lose at " + stageNumber + ordinalSuffix + " stage " + (limit - GetProgress()) + " times to unlock";
 			}
 		}
 
