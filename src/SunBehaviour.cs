@@ -52,11 +52,11 @@ public class SunBehaviour : MonoBehaviour
 		float maxColG = 0.7254902f;	//185
 		float maxColB = 0.64705884f;//165
 
-		float maxIRInc = 0.0002f;
-		float maxIGInc = 0.0002f;
-		float maxIBInc = 0.0002f;
+		float redStep = 0.0002f;
+		float greenStep = 0.0002f;
+		float blueStep = 0.0002f;
 
-		float minIRInc = 0.0004f;
+		float raysAlphaStep = 0.0004f;
 
 		float skyBrightness = 0.0003f;
 		float mountainsBrightness = 0.00025f;
@@ -65,16 +65,16 @@ public class SunBehaviour : MonoBehaviour
 		// Right of x = 0 the light dims and the sun turns downward; left of it they brighten and
 		// rise. At exactly 0 neither branch runs and the light colour is left unchanged.
 		if (transform.position.x > 0) {
-			maxIRInc = -Mathf.Abs(maxIRInc);
-			maxIGInc = -Mathf.Abs(maxIGInc);
-			maxIBInc = -Mathf.Abs(maxIBInc);
+			redStep = -Mathf.Abs(redStep);
+			greenStep = -Mathf.Abs(greenStep);
+			blueStep = -Mathf.Abs(blueStep);
 			// Flipping the sign of speedY on the field itself keeps the new direction on later
 			// frames.
 			speedY = -Mathf.Abs(speedY);
 
 			// Ray alpha never falls to 0.3 or below, so rays stay faintly visible at night.
-			if (lightRaysRenderer.color.a - minIRInc > 0.3f) {
-				lightRaysRenderer.color = new Color(1f, 1f, 1f, lightRaysRenderer.color.a - minIRInc);
+			if (lightRaysRenderer.color.a - raysAlphaStep > 0.3f) {
+				lightRaysRenderer.color = new Color(1f, 1f, 1f, lightRaysRenderer.color.a - raysAlphaStep);
 			}
 			// Only the red channel is tested, and green and blue follow it by the same step.
 			if (sky.color.r - skyBrightness > 0.0f) {
@@ -88,13 +88,13 @@ public class SunBehaviour : MonoBehaviour
 			}
 		}
 		else if (transform.position.x < 0) {
-			maxIRInc = Mathf.Abs(maxIRInc);
-			maxIGInc = Mathf.Abs(maxIGInc);
-			maxIBInc = Mathf.Abs(maxIBInc);
+			redStep = Mathf.Abs(redStep);
+			greenStep = Mathf.Abs(greenStep);
+			blueStep = Mathf.Abs(blueStep);
 			speedY = Mathf.Abs(speedY);
 
-			if (lightRaysRenderer.color.a + minIRInc < 1.0f) {
-				lightRaysRenderer.color = new Color(1f, 1f, 1f, lightRaysRenderer.color.a + minIRInc);
+			if (lightRaysRenderer.color.a + raysAlphaStep < 1.0f) {
+				lightRaysRenderer.color = new Color(1f, 1f, 1f, lightRaysRenderer.color.a + raysAlphaStep);
 			}
 			if (sky.color.r + skyBrightness < 1.0f) {
 				sky.color = new Color(sky.color.r + skyBrightness, sky.color.g + skyBrightness, sky.color.b + skyBrightness);
@@ -110,7 +110,7 @@ public class SunBehaviour : MonoBehaviour
 
 		// Steps of 0.0002 per frame; at 60 fps going from 121/255 to 209/255 takes about 29
 		// seconds.
-		directionalLight.color = new Color(directionalLight.color.r + maxIRInc, directionalLight.color.g + maxIGInc, directionalLight.color.b + maxIBInc);
+		directionalLight.color = new Color(directionalLight.color.r + redStep, directionalLight.color.g + greenStep, directionalLight.color.b + blueStep);
 
 		if (directionalLight.color.r > maxColR) {
 			directionalLight.color = new Color(maxColR, directionalLight.color.g, directionalLight.color.b);

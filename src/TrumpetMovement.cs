@@ -39,18 +39,18 @@ public class TrumpetMovement : MonoBehaviour {
 	}
 	
 	void Update () {
-		float scoreAngleAdjust1 = 30f;
-		float scoreAngleAdjust2 = 40f;
-		float scoreAngleAdjust3 = 130f;
-		float scoreAngleAdjust4 = 140f;
+		float stopAngleMin = 30f;
+		float stopAngleMax = 40f;
+		float reverseStopAngleMin = 130f;
+		float reverseStopAngleMax = 140f;
 
 		// The flipped angle window applies only when the score equals scoreToEndGame exactly,
 		// while OnEnable checks for greater or equal.
 		if (gameManager.GetScore(2) == gameManager.scoreToEndGame && gameManager.character2.GetComponent<CharacterController>().aiPlayer) {
-			scoreAngleAdjust1 = 330f;
-			scoreAngleAdjust2 = 340f;
-			scoreAngleAdjust3 = 190f;
-			scoreAngleAdjust4 = 200f;
+			stopAngleMin = 330f;
+			stopAngleMax = 340f;
+			reverseStopAngleMin = 190f;
+			reverseStopAngleMax = 200f;
 		}
 
 		if (rotating) {
@@ -58,10 +58,10 @@ public class TrumpetMovement : MonoBehaviour {
 
 			// The z angle is read back in 0 to 360 range, and the 10 degree window must be wider
 			// than rotationSpeed or the spin skips past it.
-			if (_transform.localEulerAngles.z > scoreAngleAdjust1 && _transform.localEulerAngles.z < scoreAngleAdjust2 && rotationSpeed > 0) {
+			if (_transform.localEulerAngles.z > stopAngleMin && _transform.localEulerAngles.z < stopAngleMax && rotationSpeed > 0) {
 				rotating = false;
 				scaling = true;
-			} else if (_transform.localEulerAngles.z > scoreAngleAdjust3 && _transform.localEulerAngles.z < scoreAngleAdjust4 && rotationSpeed < 0) {
+			} else if (_transform.localEulerAngles.z > reverseStopAngleMin && _transform.localEulerAngles.z < reverseStopAngleMax && rotationSpeed < 0) {
 				rotating = false;
 				scaling = true;
 			}
@@ -69,9 +69,8 @@ public class TrumpetMovement : MonoBehaviour {
 		if (scaling) {
 			// Scale runs on global Time.time, so the pulse phase does not restart when scaling
 			// begins.
-			var currentSpeed = easing.Evaluate(Time.time*scaleSpeed) * (maxScale - minScale) + minScale;
-			var ySpeed = easing.Evaluate(Time.time * scaleSpeed) * (maxScale - minScale) + minScale;
-			_transform.localScale = new Vector3(currentSpeed, ySpeed, _transform.localScale.z);
+			var scale = easing.Evaluate(Time.time*scaleSpeed) * (maxScale - minScale) + minScale;
+			_transform.localScale = new Vector3(scale, scale, _transform.localScale.z);
 			scaleTimer += Time.deltaTime;
 
 			if (scaleTimer > 2) {
