@@ -258,8 +258,8 @@ public class GameManager : MonoBehaviour
 						// prefab.
 						if(Toolbox.Instance.playerDataObject.matchLevel >= 2)
 						{
-							string selectedItemLeaderboard=character1.GetComponent<CharacterController>().androidLeaderboardID;
-							Toolbox.Instance.socialManager.ReportScore(Toolbox.Instance.playerDataObject.matchLevel, selectedItemLeaderboard);
+							string characterLeaderboardId=character1.GetComponent<CharacterController>().androidLeaderboardID;
+							Toolbox.Instance.socialManager.ReportScore(Toolbox.Instance.playerDataObject.matchLevel, characterLeaderboardId);
 						}
 
 						bool hasMission = false;
@@ -470,19 +470,19 @@ public class GameManager : MonoBehaviour
 
 	void ShowEndScreenWin()
 	{
-		// MChaton is true only when both players are human.
-		bool MChaton = false;
+		// is2PMatch is true only when both players are human.
+		bool is2PMatch = false;
 		if (!character1.GetComponent<CharacterController> ().aiPlayer && !character2.GetComponent<CharacterController> ().aiPlayer)
-			MChaton = true;
-		ShowEndScreen (1, MChaton);
+			is2PMatch = true;
+		ShowEndScreen (1, is2PMatch);
 	}
 
 	void ShowEndScreenLose()
 	{
-		bool MChaton = false;
+		bool is2PMatch = false;
 		if (!character1.GetComponent<CharacterController> ().aiPlayer && !character2.GetComponent<CharacterController> ().aiPlayer)
-			MChaton = true;
-		ShowEndScreen (2, MChaton);
+			is2PMatch = true;
+		ShowEndScreen (2, is2PMatch);
 	}
 
 	void OpenLeftHatch()

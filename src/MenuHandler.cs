@@ -167,39 +167,39 @@ public class MenuHandler : MonoBehaviour
 			arcadeButton.GetComponent<PulseBehaviour> ().Pulse ();
 			newCharacterButton.gameObject.SetActive (true);
 
-			string detectAchievedCharacter = string.Empty;
-			// This finds the first achieved character that is not in the unlocked list. isNew is
-			// set when a match is found, so the break is hit on the first entry with no match.
+			string newCharacter = string.Empty;
+			// This finds the first achieved character that is not in the unlocked list. isUnlocked
+			// is set when a match is found, so the break is hit on the first entry with no match.
 			for (int i = 0; i < Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Count; i++)
 			{
-				bool isNew = false;
+				bool isUnlocked = false;
 				for (int j = 0; j < Singleton<Toolbox>.Instance.playerDataObject.unlockedCharacters.Count; j++)
 				{
 					if (Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters[i].Equals(Singleton<Toolbox>.Instance.playerDataObject.unlockedCharacters[j]))
 					{
-						isNew = true;
+						isUnlocked = true;
 					}
 				}
 
-				if (isNew == false)
+				if (isUnlocked == false)
 				{
-					detectAchievedCharacter = Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters[i].ToString();
+					newCharacter = Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters[i].ToString();
 					break;
 				}
 			}
 			
 			// This is the index of the last mission whose prize is that character. It stays 0 if
 			// none matches, and then the selection screen starts at the first character.
-			int getIndexNewAchivedCharacter = 0;
+			int newCharacterIndex = 0;
 			for (int i = 0; i < Singleton<Toolbox>.Instance.missionData.missions.Count; i++)
 			{
-				if (Singleton<Toolbox>.Instance.missionData.missions[i].prizeCharacterName.Equals(detectAchievedCharacter))
+				if (Singleton<Toolbox>.Instance.missionData.missions[i].prizeCharacterName.Equals(newCharacter))
 				{
-					getIndexNewAchivedCharacter = i;
+					newCharacterIndex = i;
 				}				
 			}
 
-			imageAnimation.currentCharacterIndex = getIndexNewAchivedCharacter;
+			imageAnimation.currentCharacterIndex = newCharacterIndex;
 		}
 		// Random tip
 		else if (Singleton<Toolbox>.Instance.playerDataObject.matchLevel > 0 && Random.Range(0f, 1f) > 0.25f)
@@ -463,10 +463,10 @@ public class MenuHandler : MonoBehaviour
 	/// In menu mode a fixed barbarian faces an opponent, and both sides are AI, so the menu has a
 	/// live match behind it.
 	/// </summary>
-	public void InstantiateCharacters (bool singlePlayer, bool menumode = false)
+	public void InstantiateCharacters (bool singlePlayer, bool menuMode = false)
 	{
 		GameObject char1;
-		if (menumode)
+		if (menuMode)
 		{
 			char1 = (GameObject)Instantiate (Resources.Load ("Characters/barbarian"));
 		}
@@ -568,7 +568,7 @@ public class MenuHandler : MonoBehaviour
 			char2.GetComponent<CharacterController> ().aiPlayer = true;
 		}
 
-		if (menumode)
+		if (menuMode)
 		{
 			char1.GetComponent<CharacterController> ().aiPlayer = true;
 			char2.GetComponent<CharacterController> ().aiPlayer = true;
@@ -588,26 +588,26 @@ public class MenuHandler : MonoBehaviour
 
 		// Each button sends a Down event on press and an Up event on release. Both pairs of player
 		// one buttons drive char1, so 1P and 2P layouts control the same fighter.
-		RegisterEventTriggerer (p1Left, "moveLeftDown", char1, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p1Left, "moveLeftUp", char1, EventTriggerType.PointerUp);
-		RegisterEventTriggerer (p1Right, "moveRightDown", char1, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p1Right, "moveRightUp", char1, EventTriggerType.PointerUp);
-		RegisterEventTriggerer (p1Up, "jumpDown", char1, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p1Up, "jumpUp", char1, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p1Left, "moveLeftDown", char1, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p1Left, "moveLeftUp", char1, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p1Right, "moveRightDown", char1, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p1Right, "moveRightUp", char1, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p1Up, "jumpDown", char1, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p1Up, "jumpUp", char1, EventTriggerType.PointerUp);
 
-		RegisterEventTriggerer (p1MultiplayerLeft, "moveLeftDown", char1, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p1MultiplayerLeft, "moveLeftUp", char1, EventTriggerType.PointerUp);
-		RegisterEventTriggerer (p1MultiplayerRight, "moveRightDown", char1, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p1MultiplayerRight, "moveRightUp", char1, EventTriggerType.PointerUp);
-		RegisterEventTriggerer (p1MultiplayerUp, "jumpDown", char1, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p1MultiplayerUp, "jumpUp", char1, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p1MultiplayerLeft, "moveLeftDown", char1, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p1MultiplayerLeft, "moveLeftUp", char1, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p1MultiplayerRight, "moveRightDown", char1, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p1MultiplayerRight, "moveRightUp", char1, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p1MultiplayerUp, "jumpDown", char1, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p1MultiplayerUp, "jumpUp", char1, EventTriggerType.PointerUp);
 
-		RegisterEventTriggerer (p2Left, "moveLeftDown", char2, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p2Left, "moveLeftUp", char2, EventTriggerType.PointerUp);
-		RegisterEventTriggerer (p2Right, "moveRightDown", char2, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p2Right, "moveRightUp", char2, EventTriggerType.PointerUp);
-		RegisterEventTriggerer (p2Up, "jumpDown", char2, EventTriggerType.PointerDown);
-		RegisterEventTriggerer (p2Up, "jumpUp", char2, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p2Left, "moveLeftDown", char2, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p2Left, "moveLeftUp", char2, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p2Right, "moveRightDown", char2, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p2Right, "moveRightUp", char2, EventTriggerType.PointerUp);
+		RegisterEventTrigger (p2Up, "jumpDown", char2, EventTriggerType.PointerDown);
+		RegisterEventTrigger (p2Up, "jumpUp", char2, EventTriggerType.PointerUp);
 	}
 
 	/// <summary>
@@ -783,14 +783,14 @@ public class MenuHandler : MonoBehaviour
 		}
 	}
 
-	void RegisterEventTriggerer (Button button, string e, GameObject character, EventTriggerType eType)
+	void RegisterEventTrigger (Button button, string eventName, GameObject character, EventTriggerType triggerType)
 	{
 		EventTrigger trigger = button.GetComponent<EventTrigger> ();
 		EventTrigger.Entry entry = new EventTrigger.Entry ();
-		entry.eventID = eType;
+		entry.eventID = triggerType;
 		// The lambda captures this character and event name. Clearing the triggers is the only
 		// thing that unhooks it.
-		entry.callback.AddListener ((data) => { character.GetComponent<CharacterController> ().EventSent (e); });
+		entry.callback.AddListener ((data) => { character.GetComponent<CharacterController> ().EventSent (eventName); });
 		trigger.triggers.Add (entry);
 	}
 
