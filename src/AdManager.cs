@@ -40,7 +40,7 @@ public class AdManager : MonoBehaviour
         method = callbackMethod;
 
         ShowOptions options = new ShowOptions();
-        options.resultCallback = AdCallbackhandler;
+        options.resultCallback = AdCallbackHandler;
 
         if (Advertisement.IsReady(zone))
         {
@@ -52,7 +52,7 @@ public class AdManager : MonoBehaviour
     /// The callback runs on every result, so callers can resume the flow whether the ad finished,
     /// was skipped or failed. Only Finished grants the prize.
     /// </summary>
-    void AdCallbackhandler(ShowResult result)
+    void AdCallbackHandler(ShowResult result)
     {
         switch (result)
         {

@@ -66,9 +66,9 @@ public class BallBehaviour : MonoBehaviour
                 childRigidBody.rotation = 0f;
                 child.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
 
-                foreach (Transform child2 in child.transform)
+                foreach (Transform grandchild in child.transform)
                 {
-                    child2.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
+                    grandchild.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
                 }
             }
         }
@@ -127,9 +127,9 @@ public class BallBehaviour : MonoBehaviour
             }
 
 
-            foreach (Transform child2 in child.transform)
+            foreach (Transform grandchild in child.transform)
             {
-                child2.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
+                grandchild.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
             }
         }
 
@@ -190,14 +190,14 @@ public class BallBehaviour : MonoBehaviour
 
             child.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
 
-            foreach (Transform child2 in child.transform)
+            foreach (Transform grandchild in child.transform)
             {
-                if (child2.gameObject.GetComponent<SpriteRenderer>() == null)
+                if (grandchild.gameObject.GetComponent<SpriteRenderer>() == null)
                 {
                     continue;
                 }
 
-                child2.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
+                grandchild.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
             }
         }
     }
@@ -211,9 +211,9 @@ public class BallBehaviour : MonoBehaviour
     /// </summary>
     void OnCollisionEnter2D(Collision2D coll)
     {
-        var screenShakeMinimum = 200f;
+        var closeEyesMinimum = 200f;
 
-        if (coll.relativeVelocity.magnitude > screenShakeMinimum)
+        if (coll.relativeVelocity.magnitude > closeEyesMinimum)
         {
             CloseEyes();
         }

@@ -326,12 +326,12 @@ public class CharacterController : MonoBehaviour
             {
                 if (shoulderJoints[i].motor.motorSpeed < 0)
                 {
-                    JointMotor2D m = new JointMotor2D();
+                    JointMotor2D motor = new JointMotor2D();
 
-                    m.motorSpeed = Mathf.Abs(shoulderJoints[i].motor.motorSpeed);
-                    m.maxMotorTorque = shoulderJoints[i].motor.maxMotorTorque;
+                    motor.motorSpeed = Mathf.Abs(shoulderJoints[i].motor.motorSpeed);
+                    motor.maxMotorTorque = shoulderJoints[i].motor.maxMotorTorque;
 
-                    shoulderJoints[i].motor = m;
+                    shoulderJoints[i].motor = motor;
                     shoulderJoints[i].useMotor = false;
                 }
             }
@@ -342,12 +342,12 @@ public class CharacterController : MonoBehaviour
             {
                 if (shoulderJoints[i].motor.motorSpeed > 0)
                 {
-                    JointMotor2D m = new JointMotor2D();
+                    JointMotor2D motor = new JointMotor2D();
 
-                    m.motorSpeed = Mathf.Abs(shoulderJoints[i].motor.motorSpeed) * -1;
-                    m.maxMotorTorque = shoulderJoints[i].motor.maxMotorTorque;
+                    motor.motorSpeed = Mathf.Abs(shoulderJoints[i].motor.motorSpeed) * -1;
+                    motor.maxMotorTorque = shoulderJoints[i].motor.maxMotorTorque;
 
-                    shoulderJoints[i].motor = m;
+                    shoulderJoints[i].motor = motor;
                     shoulderJoints[i].useMotor = false;
                 }
             }

@@ -74,12 +74,12 @@ public class DebugMenuBehaviour : MonoBehaviour {
         {
             for (int i = 0; i < Singleton<Toolbox>.Instance.missionData.missions.Count; i++)
             {
-                string cName = Singleton<Toolbox>.Instance.missionData.missions[i].prizeCharacterName;
+                string characterName = Singleton<Toolbox>.Instance.missionData.missions[i].prizeCharacterName;
 
                 bool charExists = false;
                 for (int j = 0; j < Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Count; j++)
                 {
-                    if (Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters[j].Equals(cName))
+                    if (Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters[j].Equals(characterName))
                     {
                         charExists = true;
                     }
@@ -87,7 +87,7 @@ public class DebugMenuBehaviour : MonoBehaviour {
 
                 if (!charExists)
                 {
-                    Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Add(cName);
+                    Singleton<Toolbox>.Instance.playerDataObject.achievedCharacters.Add(characterName);
                 }
             }
 

@@ -13,7 +13,7 @@ public class GoalBehaviour : MonoBehaviour
     public GameObject king;
     public GameObject wizard;
 
-    private Collider2D c;
+    private Collider2D ballCollider;
     private bool scalingDown;
     private bool scalingUp;
     private bool scaleToNormal;
@@ -41,11 +41,11 @@ public class GoalBehaviour : MonoBehaviour
     {
         // Maps the curve value into the minScale to maxScale range; a curve value of 0.5 gives
         // 0.225. It follows Time.time, not the time since the goal.
-        var score_scale = easing.Evaluate(Time.time * speed) * (maxScale - minScale) + minScale;
+        var scoreScale = easing.Evaluate(Time.time * speed) * (maxScale - minScale) + minScale;
         
         if (scalingDown)
         {
-                 scoreText.transform.localScale = new Vector3(score_scale, score_scale, scoreText.transform.localScale.z);
+                 scoreText.transform.localScale = new Vector3(scoreScale, scoreScale, scoreText.transform.localScale.z);
 
                  // The scale must first rise above 0.2, so the pulse can end when it falls back to
                  // 0.2 or below and snaps there.
@@ -94,12 +94,12 @@ public class GoalBehaviour : MonoBehaviour
                 EventManager.Instance.PostEvent("Score/Right");
 
             // Kept for the delayed callbacks below, which act on this ball.
-            c = coll;
+            ballCollider = coll;
 
             Invoke("SetBallInvisible", 0.2F);
             Invoke("MoveBallToStartPosition", 0.35F);
 
-            var ball = c.gameObject.GetComponent<BallBehaviour>();
+            var ball = ballCollider.gameObject.GetComponent<BallBehaviour>();
             ball.burnEffect.SetActive(true);
             ball.SetKinematic();
             ball.burnEffect.GetComponent<BasicAnimation>().UnPause();
@@ -108,7 +108,7 @@ public class GoalBehaviour : MonoBehaviour
 
             // Untagged until MoveBallToStartPosition retags it, so the same ball cannot score
             // again during the delay.
-            c.gameObject.tag = "Untagged";
+            ballCollider.gameObject.tag = "Untagged";
 
             GameObject particle = (GameObject)Instantiate(Resources.Load("ParticleEffects/ConfetteExplosion"));
             particle.transform.position = coll.gameObject.transform.position;
@@ -122,12 +122,12 @@ public class GoalBehaviour : MonoBehaviour
 
     void MoveBallToStartPosition()
     {
-        c.gameObject.GetComponent<BallBehaviour>().MoveToStartPosition();
-        c.gameObject.tag = "Ball";
+        ballCollider.gameObject.GetComponent<BallBehaviour>().MoveToStartPosition();
+        ballCollider.gameObject.tag = "Ball";
     }
 
     void SetBallInvisible()
     {
-        c.gameObject.GetComponent<BallBehaviour>().SetInvisible();
+        ballCollider.gameObject.GetComponent<BallBehaviour>().SetInvisible();
     }
 }

@@ -51,8 +51,8 @@ public class ImageAnimation : MonoBehaviour {
     private float turnClockwiseTime = 0f;
 
     private bool scaleCharacterDownFirst = false;
-    private bool scaleChacaterUp = false;
-    private bool scaleChacaterDown = false;
+    private bool scaleCharacterUp = false;
+    private bool scaleCharacterDown = false;
     private float flashAmount = 0f;
 
     private bool fetchingRecord = false;
@@ -162,11 +162,11 @@ public class ImageAnimation : MonoBehaviour {
 
             if( selectedCharacter.transform.localScale.x < 1.5f )
             {
-                scaleChacaterUp = true;
+                scaleCharacterUp = true;
                 scaleCharacterDownFirst = false;
             }
         }
-        else if( scaleChacaterUp )
+        else if( scaleCharacterUp )
         {
             selectedCharacter.transform.localScale = new Vector3(
                 selectedCharacter.transform.localScale.x + scaleSpeed,
@@ -188,13 +188,13 @@ public class ImageAnimation : MonoBehaviour {
 
             if( selectedCharacter.transform.localScale.x > 2f )
             {
-                scaleChacaterUp = false;
-                scaleChacaterDown = true;
+                scaleCharacterUp = false;
+                scaleCharacterDown = true;
             }
 
             SetCharacterVisibility( selectedCharacter.transform, true, false );
         }
-        else if( scaleChacaterDown )
+        else if( scaleCharacterDown )
         {
             selectedCharacter.transform.localScale = new Vector3(
                 selectedCharacter.transform.localScale.x - scaleSpeed,
@@ -224,7 +224,7 @@ public class ImageAnimation : MonoBehaviour {
                 // on and the background reset to the fixed alpha 160/255.
                 selectedCharacter.transform.localScale = new Vector3( 1.7f, 1.7f, 1.7f );
 
-                scaleChacaterDown = false;
+                scaleCharacterDown = false;
                 EnableCharacterPhysics( 
                     true );
                 bgImage.color = new Color( 0f, 0f, 0f, 160f/255f );
